@@ -1,0 +1,103 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using AngleSharp.Dom;
+using Microsoft.Web.WebView2.Core;
+using Microsoft.Web.WebView2.DevToolsProtocolExtension;
+using Serenity.Services;
+using Sunny.UI;
+using Z.ExtensionMethods;
+using Obsalin.Shared;
+using Newtonsoft.Json;
+using System.Windows.Forms;
+using StringHelper = Obsalin.Shared.StringHelper;
+
+
+namespace Obsalin
+{
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    public partial class FrmAdpostInternational : FrmWithCallBack
+    {
+        private async void BtnRefreshList_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                await SetDataList();
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        private async void Category_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int position = 0;
+
+            try
+            {
+                position++;
+                Session.Category = Category.Text;
+
+                position = 2;
+                var idCategory = GetCategoryId(Session.Category);
+
+                var idCountry = GetCountryId(Country.Text);
+                IdCountry = idCountry.SplitFirst("_");
+
+                position = 3;
+                var Url = UrlUtama + "?r=participant/update"
+                                   + "&idCountry=" + IdCountry
+                                   + "&idCategory=" + idCategory;
+
+                position = 4;
+                if (Browser != null)
+                {
+                    Browser.WebView.Stop();
+                    await Browser.NavigateAndWaitAsync(Url);
+                }
+            }
+            catch (Exception ex)
+            {
+                var message = $"position:{position} | {ex.Message}";
+                AddLog(message, ThisForm.Text);
+            }
+        }
+
+        private async void Country_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int position = 0;
+
+            try
+            {
+                position++;
+                position = 2;
+                var idCategory = GetCategoryId(Category.Text);
+                var idCountry = GetCountryId(Country.Text);
+
+                IdCountry = idCountry.SplitFirst("_");
+                var scanphone = idCountry.SplitLast("_");
+                var phoneFormat = StringHelper.GetBetween(idCountry, "(", ")");
+                Session.Cfg.PhoneFormat = phoneFormat;
+                Session.Cfg.FilterPhoneInitial = scanphone;
+                
+                position = 3;
+                var Url = UrlUtama + "?r=participant/update"
+                                   + "&idCountry=" + IdCountry
+                                   + "&idCategory=" + idCategory;
+
+                position = 4;
+                if (Browser != null)
+                {
+                    Browser.WebView.Stop();
+                    await Browser.NavigateAndWaitAsync(Url);
+                }
+            }
+            catch (Exception ex)
+            {
+                var message = $"position:{position} | {ex.Message}";
+                AddLog(message, ThisForm.Text);
+            }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using AngleSharp.Dom;
+using Mapster;
+using Microsoft.Web.WebView2.WinForms;
+using Obsalin.Shared;
+using Obsalin.Shared.URL;
+using Serenity.Services;
+using Sunny.UI;
+using SunnyUI.Common;
+using System;
+using System.Windows.Forms;
+using Z.ExtensionMethods;
+
+namespace Obsalin
+{
+    [System.Runtime.InteropServices.ComVisible(true)]
+    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+    public partial class FrmAdpostInternational : FrmWithCallBack
+    {
+        private async void MnClearCache_Click(object sender, EventArgs e)
+        {
+            if (ShowAskDialog("⚠Are you sure to clear the Cache of the current platform (the entire browser data will be removed and require a new login).",
+                "Are you sure?", UIStyle.Green, false))
+            {
+                var webSite = await WebView2Helper.ClearCache(Browser.WebView);
+                if (!string.IsNullOrEmpty(webSite))
+                {
+                    Sunny.UI.UIMessageTip.ShowOk(BaseConfig<CT>.Current.Successfully, -1, null, null, false);
+                    await Browser.NavigateToAsync(webSite);
+                }
+            }
+        }
+
+        private async void OnBrowserReady()
+        {
+            try
+            {
+                this.Invoke(new Action(async () =>
+                {
+                    await Browser.NavigateToAsync(PluginUrl.SearchUrl);
+                }));
+            }
+            catch (Exception ex)
+            {
+                AddLog(Module1.SERT("厌只句厔参叿収", 268272342) + ex.Message, Module1.SERT("፣ፔፔፉፔ", 1694962470), true);
+            }
+        }
+
+        private async void OnDriverInitiated()
+        {
+            var step = 0;
+            try
+            {
+                this.Invoke(new Action(() =>
+                {
+                }));
+            }
+            catch (Exception err)
+            {
+                AddLog(string.Format(Module1.SERT("厌双又句厔参厝厮又叿厏厰厑厏", 1692222740), step, err.Message), Module1.SERT("厌双句厔参厉厕厏厒厠厓厏", 885866459), true);
+            }
+        }
+    }
+}
