@@ -20,11 +20,11 @@ public partial class FrmAdpostInternational : FrmWithCallBack
         if (IsLastSessionNotCompleted)
         {
             IsLastSessionNotCompleted = false;
-            bool wasOk = ((UIPage)this).ShowAskDialog(global::Module1.SERT("", 1115240852), BaseConfig<CT>.Current.SessionNotCompleted.Replace(global::Module1.SERT("ٰٟ٤٤٧م٪٦ٮٶ", 97650183), base.ToolName), UIStyle.Orange, true);
+            bool wasOk = ((UIPage)this).ShowAskDialog(global::Module1.SERT("", 1115240852), BaseConfig<CT>.Current.SessionNotCompleted.Replace(global::Module1.SERT("ٰٟ٤٤٧م٪٦ٮٶ", 97650183), ToolName), UIStyle.Orange, true);
             if (wasOk)
             {
                 BtnContinue.Visible = true;
-                base.Log.Datas = Session.Logs;
+                Log.Datas = Session.Logs;
                 Log.AdaPerubahan = true;
                 Result.Datas = Session.Results;
                 Result.AdaPerubahan = true;
@@ -37,9 +37,9 @@ public partial class FrmAdpostInternational : FrmWithCallBack
                         CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null)
                     }));
                 }
-                menuAccountSite.Target(menuAccountSite, base.FrmMenu, Account, Result.Datas.Count.ToString());
+                menuAccountSite.Target(menuAccountSite, FrmMenu, Account, Result.Datas.Count.ToString());
                 timerSaveSetting.Enabled = true;
-                await base.Browser.InitDriver("");
+                await Browser.InitDriver("");
             }
             else
             {
@@ -51,13 +51,13 @@ public partial class FrmAdpostInternational : FrmWithCallBack
                 Session.Targets = new List<LeadTarget>();
                 Session.Logs = new List<Log>();
                 Session.Results = new List<Lead>();
-                base.Log.Datas = Session.Logs;
+                Log.Datas = Session.Logs;
                 Log.AdaPerubahan = true;
                 Result.Datas = Session.Results;
                 Result.AdaPerubahan = true;
                 Session.LastUpdate = DateTime.UtcNow;
                 timerSaveSetting.Enabled = true;
-                await base.Browser.InitDriver("");
+                await Browser.InitDriver("");
             }
         }
     }

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using AngleSharp.Dom;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.DevToolsProtocolExtension;
-using Serenity.Services;
 using Sunny.UI;
 using Z.ExtensionMethods;
 using Obsalin.Shared;
@@ -15,8 +13,6 @@ using StringHelper = Obsalin.Shared.StringHelper;
 
 namespace Obsalin
 {
-    [ComVisible(true)]
-    [ClassInterface(ClassInterfaceType.AutoDual)]
     public partial class FrmAdpostInternational : FrmWithCallBack
     {
         private async void BtnRefreshList_Click(object sender, EventArgs e)

@@ -1,9 +1,6 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
-using Serenity.ComponentModel;
-using Serenity.Services;
 using Sunny.UI;
-using Sunny.UI.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,17 +3,13 @@ using Mapster;
 using Microsoft.Web.WebView2.WinForms;
 using Obsalin.Shared;
 using Obsalin.Shared.URL;
-using Serenity.Services;
 using Sunny.UI;
-using SunnyUI.Common;
 using System;
 using System.Windows.Forms;
 using Z.ExtensionMethods;
 
 namespace Obsalin
 {
-    [System.Runtime.InteropServices.ComVisible(true)]
-    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
     public partial class FrmAdpostInternational : FrmWithCallBack
     {
         private async void MnClearCache_Click(object sender, EventArgs e)
@@ -52,7 +48,24 @@ namespace Obsalin
             {
                 this.Invoke(new Action(() =>
                 {
+                    Driver = Browser._Driver;
                 }));
+                if (!Session.IsProcessing || BtnProses.Text != CT.Current.Stop)
+                    return;
+                step = 1;
+                BtnProses.Enabled = true;
+                await GetList();
+                if (!Session.IsProcessing)
+                    return;
+                step = 2;
+                foreach (var target in Session.Targets)
+                {
+                    if (!Session.Results.Exists(r => r.ExtId == target.ExtId))
+                        Session.Results.Add(target.Adapt<Lead>());
+                }
+                Result.AdaPerubahan = true;
+                step = 3;
+                AddCompleteScrape(CT.Current.Completed, CT.Current.Completed, "Okay");
             }
             catch (Exception err)
             {

@@ -8,8 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Obsalin.ApiDefinition;
 using Obsalin.sqszsb;
-using Serenity.Extensions;
-using SunnyUI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

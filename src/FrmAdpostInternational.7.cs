@@ -1,7 +1,5 @@
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.Core.DevToolsProtocolExtension;
-using Microsoft.Web.WebView2.Core.Raw;
 using Newtonsoft.Json;
 using Sunny.UI;
 using System;
@@ -14,7 +12,6 @@ using System.Runtime.CompilerServices;
 using WebView2.DevTools.Dom;
 using System.Diagnostics.Eventing.Reader;
 using System.Drawing.Imaging;
-using Serenity;
 
 
 namespace Obsalin

@@ -4,16 +4,15 @@ using System.ComponentModel;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
-using Serenity.Services;
 
 using Sunny.UI;
-using Sunny.UI.Win32;
 
 using Z.ExtensionMethods;
 using Newtonsoft.Json;
 using AngleSharp.Html.Parser;
 
 using Microsoft.Web.WebView2.Core;
+using Obsalin.Controls;
 
 using WebView2.DevTools.Dom;
 
@@ -235,7 +234,7 @@ namespace Obsalin
                 string DefaultSessionFolder = string.Concat(App.PathSessions, this.Account.Code, "\\", this.Account.Id, "\\");
                 string CategoryId = GetCategoryId(Session.Category);
                 string CountryId = GetCountryId(Session.Country);
-                IdCountry = StringEx.SplitFirst(CountryId, "|", false);
+                IdCountry = StringEx.SplitFirst(CountryId, "_", false);
                 string DefaultOpenUrl = string.Concat(UrlUtama, "/", IdCountry, "/", CategoryId);
 
                 var browserConfig = new ObsalinBrowserConfig()

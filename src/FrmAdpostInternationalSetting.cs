@@ -1,0 +1,59 @@
+/*
+ * The page's settings dialog: edits the session's three settings; OK keeps them.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace Obsalin
+{
+    public class FrmAdpostInternationalSetting : Form
+    {
+        private readonly AppSession Session;
+        private readonly TextBox FilterUrls = new TextBox { Name = "FilterUrls" };
+        private readonly TextBox PhoneFormat = new TextBox { Name = "PhoneFormat" };
+        private readonly TextBox FilterPhoneInitial = new TextBox { Name = "FilterPhoneInitial" };
+
+        public bool IsOK { get; private set; }
+
+        public FrmAdpostInternationalSetting(AppSession session)
+        {
+            Session = session;
+            Text = "Other options";
+            Width = 420;
+            Height = 200;
+            StartPosition = FormStartPosition.CenterParent;
+        }
+
+        /// <summary>Lays out the fields with the session's current settings.</summary>
+        public void Render()
+        {
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 140));
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            FilterUrls.Text = Session.Cfg.FilterUrls;
+            PhoneFormat.Text = Session.Cfg.PhoneFormat;
+            FilterPhoneInitial.Text = Session.Cfg.FilterPhoneInitial;
+            foreach (var field in new[] { FilterUrls, PhoneFormat, FilterPhoneInitial })
+            {
+                field.Dock = DockStyle.Fill;
+                table.Controls.Add(new Label { Text = field.Name, AutoSize = true });
+                table.Controls.Add(field);
+            }
+            var ok = new Button { Name = "BtnOK", Text = "OK" };
+            ok.Click += (s, e) =>
+            {
+                Session.Cfg.FilterUrls = FilterUrls.Text;
+                Session.Cfg.PhoneFormat = PhoneFormat.Text;
+                Session.Cfg.FilterPhoneInitial = FilterPhoneInitial.Text;
+                IsOK = true;
+                Close();
+            };
+            var cancel = new Button { Name = "BtnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel };
+            table.Controls.Add(ok);
+            table.Controls.Add(cancel);
+            Controls.Add(table);
+            AcceptButton = ok;
+            CancelButton = cancel;
+        }
+    }
+}
