@@ -20,24 +20,22 @@ namespace Obsalin
             Session = session;
             Text = "Other options";
             Width = 420;
-            Height = 200;
+            Height = 240;
             StartPosition = FormStartPosition.CenterParent;
         }
 
         /// <summary>Lays out the fields with the session's current settings.</summary>
         public void Render()
         {
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 140));
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };
             FilterUrls.Text = Session.Cfg.FilterUrls;
             PhoneFormat.Text = Session.Cfg.PhoneFormat;
             FilterPhoneInitial.Text = Session.Cfg.FilterPhoneInitial;
             foreach (var field in new[] { FilterUrls, PhoneFormat, FilterPhoneInitial })
             {
-                field.Dock = DockStyle.Fill;
-                table.Controls.Add(new Label { Text = field.Name, AutoSize = true });
-                table.Controls.Add(field);
+                field.Width = 380;
+                panel.Controls.Add(new Label { Text = field.Name, AutoSize = true });
+                panel.Controls.Add(field);
             }
             var ok = new Button { Name = "BtnOK", Text = "OK" };
             ok.Click += (s, e) =>
@@ -48,12 +46,9 @@ namespace Obsalin
                 IsOK = true;
                 Close();
             };
-            var cancel = new Button { Name = "BtnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel };
-            table.Controls.Add(ok);
-            table.Controls.Add(cancel);
-            Controls.Add(table);
+            panel.Controls.Add(ok);
+            Controls.Add(panel);
             AcceptButton = ok;
-            CancelButton = cancel;
         }
     }
 }

@@ -19,19 +19,8 @@ namespace Sunny.UI
 
     public class UIPage : Form
     {
-        /// <summary>A Yes/No dialog; true when Yes is chosen.</summary>
-        public bool ShowAskDialog(string title, string message, UIStyle style, bool showMask)
-        {
-            using (var dialog = new Form { Text = title, Width = 420, Height = 180, StartPosition = FormStartPosition.CenterParent })
-            {
-                dialog.Controls.Add(new Label { Text = message, Dock = DockStyle.Fill });
-                var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34 };
-                buttons.Controls.Add(new Button { Name = "Yes", Text = "Yes", DialogResult = DialogResult.Yes });
-                buttons.Controls.Add(new Button { Name = "No", Text = "No", DialogResult = DialogResult.No });
-                dialog.Controls.Add(buttons);
-                return dialog.ShowDialog(this) == DialogResult.Yes;
-            }
-        }
+        public bool ShowAskDialog(string title, string message, UIStyle style, bool showMask) =>
+            MessageBox.Show(this, message, title, MessageBoxButtons.YesNo) == DialogResult.Yes;
 
         public void ShowWarningDialog(string message, bool showMask)
         {

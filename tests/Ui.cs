@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -21,26 +22,24 @@ namespace Tests
     public static class Ui
     {
         public static readonly string BaseUrl;
-        public static readonly string SessionFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sessions", "demo", "1", "664.json");
+        public static readonly string SessionFile = AppDomain.CurrentDomain.BaseDirectory + "Sessions/demo/1/664.json";
         private static Form anchor;
 
         static Ui()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "stubs", "server.py")))
+            while (!File.Exists(root + "/stubs/server.py"))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var server = Process.Start(new ProcessStartInfo("python3", $"\"{root}/stubs/server.py\" {port}") { UseShellExecute = false });
+            var server = Process.Start("python3", $"\"{root}/stubs/server.py\" {BaseUrl.Split(':')[2]}");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
-            BaseUrl = "http://127.0.0.1:" + port;
-            for (int i = 0; i < 100 && !Answers(BaseUrl); i++)
-                Thread.Sleep(100);
-
-            var ready = new ManualResetEventSlim();
+            for (int i = 0; i < 100; i++, Thread.Sleep(100))
+                try { new WebClient().DownloadString(BaseUrl); break; } catch (WebException) { }
             Form form = null;
+            var ready = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
                 form = new Form();
@@ -54,39 +53,28 @@ namespace Tests
             anchor = form;
         }
 
-        private static bool Answers(string url)
-        {
-            try { using (var client = new WebClient()) client.DownloadString(url); return true; }
-            catch (WebException) { return false; }
-        }
-
         public static T Do<T>(Func<T> work) => (T)anchor.Invoke(work);
 
         public static void Do(Action work) => anchor.Invoke(work);
 
-        /// <summary>Runs the work without waiting, for work that opens a modal dialog.</summary>
         public static void Post(Action work) => anchor.BeginInvoke(work);
 
-        public static void Until(Func<bool> condition, string what, int seconds = 15)
+        public static void Until(Func<bool> condition, string what)
         {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!Do(condition))
-            {
+            for (var end = DateTime.Now.AddSeconds(15); !Do(condition); Thread.Sleep(100))
                 Assert.True(DateTime.Now < end, "timed out waiting for " + what);
-                Thread.Sleep(100);
-            }
         }
 
-        /// <summary>Opens the page as the host does, over the given saved session (none: a new one), and waits for the browser's first page.</summary>
-        public static FrmAdpostInternational Open(AppSession saved = null)
+        /// <summary>Opens the page as the host does over a saved session, answers its prompt, waits for the search page.</summary>
+        public static FrmAdpostInternational Open(AppSession saved = null, DialogResult answer = DialogResult.None)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SessionFile));
-            File.Delete(SessionFile);
-            if (saved != null)
-                File.WriteAllText(SessionFile, JsonConvert.SerializeObject(saved));
-            var page = Do(() => Host.Program.Open(BaseUrl));
-            if (saved == null)
-                Until(() => Get<Control>(page, "WebView").Text.Contains("Ads"), "the search page");
+            File.WriteAllText(SessionFile, JsonConvert.SerializeObject(saved ?? new AppSession("664", "", new AppSettings())));
+            FrmAdpostInternational page = null;
+            Post(() => page = Host.Program.Open(BaseUrl));
+            if (answer != DialogResult.None)
+                Answer(answer);
+            Until(() => page != null && Get<Control>(page, "WebView").Text.Contains("Ads"), "the search page");
             return page;
         }
 
@@ -98,6 +86,9 @@ namespace Tests
             Until(() => Application.OpenForms.Cast<Form>().Any(f => f.Modal), "a dialog");
             Do(() => Application.OpenForms.Cast<Form>().Last(f => f.Modal).DialogResult = result);
         }
+
+        public static T Field<T>(object page, string name) =>
+            Do(() => (T)typeof(FrmAdpostInternational).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page));
 
         public static AppSession Saved() => JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(SessionFile));
     }
