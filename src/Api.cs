@@ -38,7 +38,6 @@ namespace Obsalin.CommonCode
 {
     public class ClassConvertTool
     {
-        /// <summary>Epoch milliseconds as a local date text.</summary>
         public string truncateDate(string epochMs) =>
             DateTimeOffset.FromUnixTimeMilliseconds(long.Parse(epochMs)).LocalDateTime.ToString("yyyy-MM-dd HH:mm");
     }

@@ -127,7 +127,6 @@ namespace Obsalin
             UIMessageTip.ShowOk(message);
         }
 
-        /// <summary>Sends the unsaved results to the checked lists and adds the API's counts to the session.</summary>
         public void SaveToMyObsaLin()
         {
             var unsaved = Session.Results.Where(r => !r.IsSaved).ToList();

@@ -24,7 +24,6 @@ namespace Obsalin
             StartPosition = FormStartPosition.CenterParent;
         }
 
-        /// <summary>Lays out the fields with the session's current settings.</summary>
         public void Render()
         {
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown };

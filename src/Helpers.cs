@@ -63,7 +63,6 @@ namespace Obsalin.Shared
 {
     public static class StringHelper
     {
-        /// <summary>The text between the first start mark and the next end mark; "" when either is missing.</summary>
         public static string GetBetween(string text, string start, string end)
         {
             int from = text.IndexOf(start, StringComparison.Ordinal);

@@ -41,6 +41,10 @@ namespace Obsalin
 
         public string Keyword { get; set; }
 
+        protected LeadTarget()
+        {
+        }
+
         public LeadTarget(string extId, string phone, string url, string toolCode, string keyword)
         {
             ExtId = extId;
@@ -51,18 +55,8 @@ namespace Obsalin
         }
     }
 
-    public class Lead
+    public class Lead : LeadTarget
     {
-        public string ExtId { get; set; }
-
-        public string Phone { get; set; }
-
-        public string Url { get; set; }
-
-        public string ToolCode { get; set; }
-
-        public string Keyword { get; set; }
-
         public bool IsSaved { get; set; }
     }
 

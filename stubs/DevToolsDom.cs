@@ -23,7 +23,6 @@ namespace WebView2.DevTools.Dom
 
         internal WebView2DevToolsContext(CoreWebView2 core) { this.core = core; }
 
-        /// <summary>The elements of the current page that match the selector; none when no page is loaded.</summary>
         public Task<T[]> QuerySelectorAllAsync<T>(string selector) where T : HtmlElement
         {
             var document = core?.Document ?? throw new System.ObjectDisposedException(nameof(WebView2DevToolsContext));

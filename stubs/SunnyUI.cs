@@ -30,7 +30,6 @@ namespace Sunny.UI
 
     public static class UIMessageTip
     {
-        /// <summary>A small tip window that closes itself after the delay (one second when none is given).</summary>
         public static void ShowOk(string text, int delay = 1000, Form owner = null, Point? location = null, bool topMost = false)
         {
             var tip = new Form { Text = text, Width = 360, Height = 80, FormBorderStyle = FormBorderStyle.FixedToolWindow, TopMost = topMost, StartPosition = FormStartPosition.CenterScreen };

@@ -23,7 +23,6 @@ namespace Microsoft.Web.WebView2.Core
         private readonly CoreWebView2 owner;
         internal CoreWebView2Profile(CoreWebView2 owner) { this.owner = owner; }
 
-        /// <summary>Drops the cookies and the loaded page.</summary>
         public Task ClearBrowsingDataAsync()
         {
             owner.Context = CoreWebView2.NewContext();
@@ -83,7 +82,6 @@ namespace Microsoft.Web.WebView2.Core
 
 namespace Microsoft.Web.WebView2.WinForms
 {
-    /// <summary>Shows the text of the loaded page.</summary>
     public class WebView2 : TextBox
     {
         public WebView2()

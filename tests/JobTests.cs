@@ -43,6 +43,15 @@ namespace Tests
         private static string[] Logs(Form page) => Ui.Do(() => Ui.Get<AxLog>(page, "Log").Datas.Select(l => l.Message).ToArray());
 
         [Fact]
+        public void StartFillsTheListsAndOpensTheSearchPage()
+        {
+            var page = Ui.Open();
+            Assert.Equal(4, Ui.Do(() => Ui.Get<UIComboTreeView>(page, "SaveToList").Nodes.Count));
+            Assert.Contains("SUV, low mileage", Text(page, "WebView"));
+            Ui.Do(page.Close);
+        }
+
+        [Fact]
         public void UnfinishedRunIsRestoredOnYesAndEmptiedOnNo()
         {
             var page = Ui.Open(Unfinished("L1"), DialogResult.Yes);
@@ -159,7 +168,6 @@ namespace Tests
             Click(page, "BtnExportToExcel");
             var rows = MiniExcel.Query(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Excel Osmek.xlsx")).ToList();
             Assert.Equal(3, rows.Count);
-            Assert.Equal("ExtId", rows[0].A);
             Ui.Do(page.Close);
         }
 

@@ -27,14 +27,11 @@ namespace Tests
 
         static Ui()
         {
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(root + "/stubs/server.py"))
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var server = Process.Start("python3", $"\"{root}/stubs/server.py\" {BaseUrl.Split(':')[2]}");
+            var server = Process.Start("python3", $"\"{AppDomain.CurrentDomain.BaseDirectory}../../../../stubs/server.py\" {BaseUrl.Split(':')[2]}");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
                 try { new WebClient().DownloadString(BaseUrl); break; } catch (WebException) { }
@@ -80,7 +77,6 @@ namespace Tests
 
         public static T Get<T>(Form form, string name) => (T)(object)form.Controls.Find(name, true).First();
 
-        /// <summary>Waits for a modal dialog and answers it.</summary>
         public static void Answer(DialogResult result)
         {
             Until(() => Application.OpenForms.Cast<Form>().Any(f => f.Modal), "a dialog");

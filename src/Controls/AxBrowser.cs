@@ -51,7 +51,6 @@ namespace Obsalin.Controls
 
         public WebView2DevToolsContext _Driver;
 
-        /// <summary>True from the start of a navigation until it has completed.</summary>
         public bool IsLoading { get; private set; }
 
         public event Action BrowserInitiated;
@@ -82,7 +81,6 @@ namespace Obsalin.Controls
             CoreWebView2.Navigate(Cfg.OpeningUrl);
         }
 
-        /// <summary>Makes the driver (initiating the browser first when needed), opens the URL if one is given.</summary>
         public async Task InitDriver(string url)
         {
             await InitBrowser();
@@ -98,7 +96,6 @@ namespace Obsalin.Controls
             return Task.CompletedTask;
         }
 
-        /// <summary>Opens the URL and completes when its page has loaded.</summary>
         public Task NavigateAndWaitAsync(string url)
         {
             var loaded = new TaskCompletionSource<bool>();

@@ -35,7 +35,6 @@ namespace Host
             Application.Run(Open(args.Length > 0 ? args[0] : "http://127.0.0.1:8765"));
         }
 
-        /// <summary>Opens the page against the server stand-in at baseUrl and starts it.</summary>
         public static FrmAdpostInternational Open(string baseUrl)
         {
             Vars.ApiUrl = baseUrl + "/api";
