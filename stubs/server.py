@@ -30,10 +30,10 @@ class Handler(BaseHTTPRequestHandler):
         parts = [p for p in url.path.split("/") if p] + ["", ""]
         country = query.get("idCountry", [parts[0]])[0]
         category = query.get("idCategory", [parts[1]])[0]
-        items = "".join('<li class="clearfix"><a href="/%s/%s/%s/">%s</a> %s</li>' % ad[:5]
+        items = "\n".join('<li class="clearfix"><a href="/%s/%s/%s/">%s</a> %s</li>' % ad[:5]
                         for ad in ADS if country in ("", ad[0]) and category in ("", ad[1]))
-        self.answer('<html><head><title>Ads</title></head><body><h1>Ads %s %s</h1><ul class="list">'
-                    '<li class="clearfix active">Phone / Title</li>%s</ul></body></html>' % (country, category, items), "text/html")
+        self.answer('<html><head><title>Ads</title></head><body><h1>Ads %s %s</h1>\n<ul class="list">'
+                    '<li class="clearfix active">Phone / Title</li>\n%s</ul></body></html>' % (country, category, items), "text/html")
 
     def do_POST(self):
         form = {k: v[0] for k, v in parse_qs(self.rfile.read(int(self.headers["Content-Length"])).decode()).items()}
