@@ -29,6 +29,8 @@ namespace Obsalin
 
         private string SessionFolder => string.Concat(App.PathSessions, Account.Code, "\\", Account.Id, "\\");
 
+        private string SessionFile => SessionFolder + ToolId + ".json";
+
         private void InitForm(Account account, dynamic frmMenu)
         {
             Account = account;
@@ -38,9 +40,8 @@ namespace Obsalin
             Result = new AxScrape { Name = "Result" };
             TabResult.Controls.Add(Result);
 
-            var file = SessionFolder + ToolId + ".json";
-            Session = File.Exists(file)
-                ? JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(file))
+            Session = File.Exists(SessionFile)
+                ? JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(SessionFile))
                 : new AppSession(ToolId.ToString(), ToolName, new AppSettings());
             IsLastSessionNotCompleted = Session.IsProcessing;
             Log.Datas = Session.Logs;
@@ -81,7 +82,7 @@ namespace Obsalin
         public void SaveSession(bool showMessage)
         {
             Directory.CreateDirectory(SessionFolder);
-            File.WriteAllText(SessionFolder + ToolId + ".json", JsonConvert.SerializeObject(Session));
+            File.WriteAllText(SessionFile, JsonConvert.SerializeObject(Session));
             LastUpdateSession = DateTime.Now;
             if (showMessage)
                 UIMessageTip.ShowOk(CT.Current.Successfully);
