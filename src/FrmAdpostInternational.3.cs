@@ -23,6 +23,7 @@ namespace Obsalin
             }
             catch (Exception ex)
             {
+                AddLog(ex.Message, ThisForm.Text);
             }
         }
 

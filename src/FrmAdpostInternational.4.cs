@@ -86,7 +86,7 @@ namespace Obsalin
                     }
                 }
 
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
             }
             catch (Exception ex)
             {

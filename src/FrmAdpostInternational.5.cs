@@ -5,6 +5,7 @@ using Obsalin.Shared;
 using Obsalin.Shared.URL;
 using Sunny.UI;
 using System;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Z.ExtensionMethods;
 
@@ -30,7 +31,7 @@ namespace Obsalin
         {
             try
             {
-                this.Invoke(new Action(async () =>
+                await (Task)this.Invoke(new Func<Task>(async () =>
                 {
                     await Browser.NavigateToAsync(PluginUrl.SearchUrl);
                 }));

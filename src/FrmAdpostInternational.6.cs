@@ -39,7 +39,7 @@ namespace Obsalin
             {
                 label全部.Text = "全部 : " + (list[2].ConvertAs<int>() ?? 0);
             }
-            List<List> dra = transactionHistoryInternational.data;
+            List<List> dra = transactionHistoryInternational?.data;
            
             if (dra != null)
             {

@@ -85,7 +85,7 @@ namespace Obsalin
 
 				timerSaveSetting.Enabled = true;
 				timerSaveToDb.Enabled = true;
-				Session.LastUpdate = DateTime.Now;
+				Session.LastUpdate = DateTime.UtcNow;
 
 				SaveSession(false);
 				step = 6;
@@ -94,6 +94,7 @@ namespace Obsalin
 			}
 			catch (Exception exp)
 			{
+				BtnProses.Enabled = true;
 				AddLog(string.Format("{0} {1}", step, exp.Message), "error", true);
 			}
 

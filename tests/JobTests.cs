@@ -122,6 +122,9 @@ namespace Tests
             Assert.Equal("Property", saved.Category);
             Assert.False(saved.IsProcessing);
             Assert.True(Ui.Do(() => Ui.Get<Control>(page, "Category").Enabled));
+            Ui.Do(() => Ui.Get<UITextBox>(page, "LimitResults").Text = "");
+            Click(page, "BtnProses");
+            Assert.True(Ui.Do(() => Ui.Get<Button>(page, "BtnProses").Enabled));
             Ui.Do(page.Close);
         }
 

@@ -62,7 +62,6 @@ namespace Tests
                 Assert.True(DateTime.Now < end, "timed out waiting for " + what);
         }
 
-        /// <summary>Opens the page as the host does over a saved session, answers its prompt, waits for the search page.</summary>
         public static FrmAdpostInternational Open(AppSession saved = null, DialogResult answer = DialogResult.None)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SessionFile));

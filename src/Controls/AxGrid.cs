@@ -34,7 +34,6 @@ namespace Obsalin.Controls
             refresh.Start();
         }
 
-        /// <summary>Empties the shared list in place.</summary>
         public void ClearData()
         {
             Datas.Clear();
