@@ -21,7 +21,7 @@ namespace Obsalin
                 var webSite = await WebView2Helper.ClearCache(Browser.WebView);
                 if (!string.IsNullOrEmpty(webSite))
                 {
-                    Sunny.UI.UIMessageTip.ShowOk(BaseConfig<CT>.Current.Successfully, -1, null, null, false);
+                    UIMessageTip.ShowOk(CT.Current.Successfully, -1, null, null, false);
                     await Browser.NavigateToAsync(webSite);
                 }
             }

@@ -16,11 +16,11 @@ public partial class FrmAdpostInternational : FrmWithCallBack
     {
         BtnProses.Enabled = true;
         BtnActions.Enabled = true;
-        AddLog(BaseConfig<CT>.Current.ReadyToStart, global::Module1.SERT("觲觕觝觔", 1022790071), true);
+        AddLog(CT.Current.ReadyToStart, global::Module1.SERT("觲觕觝觔", 1022790071), true);
         if (IsLastSessionNotCompleted)
         {
             IsLastSessionNotCompleted = false;
-            bool wasOk = ((UIPage)this).ShowAskDialog(global::Module1.SERT("", 1115240852), BaseConfig<CT>.Current.SessionNotCompleted.Replace(global::Module1.SERT("ٰٟ٤٤٧م٪٦ٮٶ", 97650183), ToolName), UIStyle.Orange, true);
+            bool wasOk = ShowAskDialog(global::Module1.SERT("", 1115240852), CT.Current.SessionNotCompleted.Replace(global::Module1.SERT("ٰٟ٤٤٧م٪٦ٮٶ", 97650183), ToolName), UIStyle.Orange, true);
             if (wasOk)
             {
                 BtnContinue.Visible = true;
@@ -30,7 +30,7 @@ public partial class FrmAdpostInternational : FrmWithCallBack
                 Result.AdaPerubahan = true;
                 if (menuAccountSite == null)
                 {
-                    menuAccountSite = CallSite<Action<CallSite, object, Account, string>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, global::Module1.SERT("", 476015760), (IEnumerable<Type>)null, typeof(FrmAdpostInternational), new CSharpArgumentInfo[3]
+                    menuAccountSite = CallSite<Action<CallSite, object, Account, string>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, global::Module1.SERT("", 476015760), null, typeof(FrmAdpostInternational), new CSharpArgumentInfo[3]
                     {
                         CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
                         CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),

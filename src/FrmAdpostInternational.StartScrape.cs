@@ -26,12 +26,11 @@ namespace Obsalin
 				step = 1;
 				if (string.IsNullOrEmpty(SaveToList.Text))
 				{
-					ShowWarningDialog(Sunny.UI.BaseConfig<CT>.Current.SelectListBeforeStart, false);
+					ShowWarningDialog(CT.Current.SelectListBeforeStart, false);
 					return;
 				}
 				step = 2;
-				UIButton btnSave = BtnProses;
-				btnSave.Enabled = false;
+				BtnProses.Enabled = false;
 				step = 3;
 
 				Session.Category = Category.Text;
@@ -42,7 +41,7 @@ namespace Obsalin
 				step = 4;
 				Session.LastProcess = "";
 
-				AddLog(Sunny.UI.BaseConfig<CT>.Current.Starting, "", true);
+				AddLog(CT.Current.Starting, "", true);
 				FrmMenu.ExecLq(Account, "select top 1 * from session where account=?id");
 
 				Log.ClearData();
@@ -76,7 +75,7 @@ namespace Obsalin
 				Session.ScrollKe = 1;
 				Session.IsProcessing = true;
 				Session.IsStopScroll = false;
-				BtnProses.Text = Sunny.UI.BaseConfig<CT>.Current.Stop;
+				BtnProses.Text = CT.Current.Stop;
 
 				Session.JmlInsert = 0;
 				Session.JmlUpdate = 0;
