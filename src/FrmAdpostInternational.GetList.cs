@@ -23,16 +23,16 @@ namespace Obsalin
             {
                 step = 1;
                 Session.LastProcess = "";
-                LstStr.Clear();
+                ListItemsHtml.Clear();
                 
                 step = 2;
-                var el = await Driver.WaitElementsSafe("ul.list > li.clearfix:not(.active)", true, Browser.Cfg.DefaultTimeout);
-                foreach (var element in el)
+                var elements = await Driver.WaitElementsSafe("ul.list > li.clearfix:not(.active)", true, Browser.Cfg.DefaultTimeout);
+                foreach (var element in elements)
                 {
-                    var rm = await element.GetOuterHtmlAsync();
-                    if (!String.IsNullOrEmpty(rm))
+                    var outerHtml = await element.GetOuterHtmlAsync();
+                    if (!String.IsNullOrEmpty(outerHtml))
                     {
-                        LstStr.Add(rm);
+                        ListItemsHtml.Add(outerHtml);
                         rs.Add(element);
                     }
                 }
@@ -46,7 +46,7 @@ namespace Obsalin
                 }
 
                 step = 4;
-                foreach (var ip in rs)
+                foreach (var item in rs)
                 {
                     step = 5;
                     if (Session.Targets.Count >= Session.TargetLimit)
@@ -54,7 +54,7 @@ namespace Obsalin
 
                     step = 6;
                     string ExtId = "", Phone = "";
-                    var strHtml = LstStr[rs.IndexOf(ip)];
+                    var strHtml = ListItemsHtml[rs.IndexOf(item)];
 
 
                     var dom = Parser.ParseDocument(strHtml);
@@ -62,15 +62,13 @@ namespace Obsalin
                     IHtmlCollection<IElement> FindLinks = dom.GetElementsByTagName("ુ");
                     if (FindLinks.Length > 0)
                     {
-                        WebView2.DevTools.Dom.HtmlElement FirstLink = ip;
-                        var xpath = await FirstLink.XPathAsync("̳̲̲ͼ͆ͩ\u0378̵̴ͥͩ̀");
+                        var xpath = await item.XPathAsync("̳̲̲ͼ͆ͩ\u0378̵̴ͥͩ̀");
 
                         if (xpath.Length > 0)
                         {
                             var link = xpath[0];
                             ExtId = await link.GetAttributeAsync("̵͕́́");
-                            var e = xpath[0];
-                            Phone = await e.GetInnerTextAsync();
+                            Phone = await link.GetInnerTextAsync();
                         }
 
                         step = 10;

@@ -88,7 +88,7 @@ namespace Obsalin
                 UIMessageTip.ShowOk(CT.Current.Successfully);
         }
 
-        private void checkgoto2(bool fromRefresh, List list, TreeNode node)
+        private void AddListNode(bool fromRefresh, List list, TreeNode node)
         {
             node.Name = list.openId;
             if (!SaveToList.Nodes.ContainsKey(node.Name))

@@ -34,36 +34,29 @@ namespace Obsalin
             }
 
             List<string> list = new List<string> { "ms", "data", "total" };
-            bool flag = RsApiHelper.CheckApiResult(RsApiNSQuery.GetList(Vars.存储_getTransactionHistoryInternationalStatistics, searchKy.Text, "", "", PageSize.SelectedIndex + 1, skip.Value, Vars.token)).TryConvertAs(list);
-            if (flag)
+            if (RsApiHelper.CheckApiResult(RsApiNSQuery.GetList(Vars.存储_getTransactionHistoryInternationalStatistics, searchKy.Text, "", "", PageSize.SelectedIndex + 1, skip.Value, Vars.token)).TryConvertAs(list))
             {
                 label全部.Text = "全部 : " + (list[2].ConvertAs<int>() ?? 0);
             }
-            List<List> dra = transactionHistoryInternational?.data;
+            List<List> lists = transactionHistoryInternational?.data;
            
-            if (dra != null)
+            if (lists != null)
             {
-                using (List<List>.Enumerator enumerator = dra.GetEnumerator())
+                foreach (List entry in lists)
                 {
-                    while (enumerator.MoveNext())
+                    TreeNode treeNode = new TreeNode(entry.openId + "|" + entry.hzath + "|" + entry.ghztxm)
                     {
-                        List dr = enumerator.Current;
-                        TreeNode treeNode = new TreeNode(dr.openId + "|" + dr.hzath + "|" + dr.ghztxm)
-                        {
-                            ImageIndex = 2
-                        };
-                        long? num = dr.date.ConvertAs<long?>();
-                        if (num == null)
-                        {
-                            treeNode.Text = dr.openId + "|" + dr.hzath + "|" + dr.ghztxm;
-                        }
-                        else
-                        {
-                            ClassConvertTool cct = new ClassConvertTool();
-                            treeNode.Text = dr.openId + "|" + dr.hzath + "|" + dr.ghztxm + "|" + cct.truncateDate(dr.date.ConvertAs<string>());
-                        }
-                        checkgoto2(CallFromRefresh, dr, treeNode);
+                        ImageIndex = 2
+                    };
+                    if (entry.date.ConvertAs<long?>() == null)
+                    {
+                        treeNode.Text = entry.openId + "|" + entry.hzath + "|" + entry.ghztxm;
                     }
+                    else
+                    {
+                        treeNode.Text = entry.openId + "|" + entry.hzath + "|" + entry.ghztxm + "|" + new ClassConvertTool().truncateDate(entry.date.ConvertAs<string>());
+                    }
+                    AddListNode(CallFromRefresh, entry, treeNode);
                 }
             }
             await Task.CompletedTask;

@@ -46,7 +46,7 @@ namespace Obsalin
         private WebView2DevToolsContext Driver;
         private bool IsLastSessionNotCompleted = false;
         private DateTime LastUpdateSession = DateTime.Now;
-        private List<string> LstStr = new List<string>();
+        private List<string> ListItemsHtml = new List<string>();
         private readonly HtmlParser Parser = new HtmlParser();
         private readonly System.Timers.Timer timerSaveSetting = new System.Timers.Timer()
         {
