@@ -73,10 +73,10 @@ namespace Obsalin
                 var idCountry = GetCountryId(Country.Text);
 
                 IdCountry = idCountry.SplitFirst("_");
-                var scanphone = idCountry.SplitLast("_");
+                var phoneInitial = idCountry.SplitLast("_");
                 var phoneFormat = StringHelper.GetBetween(idCountry, "(", ")");
                 Session.Cfg.PhoneFormat = phoneFormat;
-                Session.Cfg.FilterPhoneInitial = scanphone;
+                Session.Cfg.FilterPhoneInitial = phoneInitial;
                 
                 position = 3;
                 var Url = UrlUtama + "?r=participant/update"

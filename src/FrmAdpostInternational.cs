@@ -120,14 +120,13 @@ namespace Obsalin
         {
             this.Invoke(new Action(() =>
             {
-                var input = BtnContinue;
-                if (input != null)
+                if (BtnContinue != null)
                 {
-                    input.Text = "Sedang menjalankan...";
-                    input.Visible = false;
+                    BtnContinue.Text = "Sedang menjalankan...";
+                    BtnContinue.Visible = false;
                     Browser.CoreWebView2.Reload();
                     // sedang menunggu perubahan page
-                    WaitingForChangePage(input);
+                    WaitingForChangePage(BtnContinue);
                 }
             }));
 
@@ -227,10 +226,10 @@ namespace Obsalin
 
         private void SetupBrowser()
         {
-            int x = 0;
+            int step = 0;
             try
             {
-                x = 1;
+                step = 1;
                 string DefaultSessionFolder = string.Concat(App.PathSessions, this.Account.Code, "\\", this.Account.Id, "\\");
                 string CategoryId = GetCategoryId(Session.Category);
                 string CountryId = GetCountryId(Session.Country);
@@ -250,20 +249,20 @@ namespace Obsalin
                     IsDebug = IsDebug.Checked
                 };
                 this.Browser = new AxBrowser(browserConfig);
-                x = 2;
+                step = 2;
 
                 Browser.BrowserInitiated += OnBrowserInitiated;
                 Browser.BrowserReady += OnBrowserReady;
                 Browser.DriverInitiated += OnDriverInitiated;
                 Browser.ResponseFiltered += OnResponseFiltered;
 
-                x = 3;
+                step = 3;
                 // it should be placed within here
                 MainContainer.Panel1.Controls.Add(Browser.WebView);
             }
             catch (Exception e)
             {
-                AddLog(string.Format("SetupBrowser({0}Error) {1}", x, e.Message), "Error", true);
+                AddLog(string.Format("SetupBrowser({0}Error) {1}", step, e.Message), "Error", true);
             }
         }
 
