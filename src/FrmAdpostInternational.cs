@@ -230,7 +230,7 @@ namespace Obsalin
             try
             {
                 step = 1;
-                string DefaultSessionFolder = string.Concat(App.PathSessions, this.Account.Code, "\\", this.Account.Id, "\\");
+                string DefaultSessionFolder = SessionFolder;
                 string CategoryId = GetCategoryId(Session.Category);
                 string CountryId = GetCountryId(Session.Country);
                 IdCountry = StringEx.SplitFirst(CountryId, "_", false);
